@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with empty lifecycle methods.
+/// </summary>
+public class LooseScrin : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
