@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class water_barrel : MonoBehaviour {
+public class water_barrel : MonoBehaviour, IInterractable {
 
     public bool global_water;
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker for what the player can reach and use: NPCs, food and water.
+/// </summary>
+public interface IInterractable
+{
+}

@@ -1,0 +1,40 @@
+// What every test starts from: cleared PlayerPrefs, normal time, and a freshly loaded scene
+// built by the example's own builders. The engine's state is static, so tests run one at a time.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        PlayerPrefs.DeleteAll();
+        Time.timeScale = 1;
+        Scenes.Register();
+    }
+
+    /// <summary>
+    /// The game scene on that mission, past the tutorial unless asked for.
+    /// </summary>
+    protected static void LoadGame(int mission, bool tutorial = false)
+    {
+        StaticData.MissionLevel = mission;
+        StaticData.TutorialCompleted = !tutorial;
+        Engine.Load("game");
+    }
+
+    /// <summary>
+    /// Runs the start's commands and gives the screen after the last.
+    /// </summary>
+    protected static string Run(params string[] commands)
+    {
+        return commands.Select(Commands.Run).Last();
+    }
+
+    protected static GameObject Find(string name)
+    {
+        return Engine.Objects.First(g => g.name == name);
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+public class PartsTests : GameTest
+{
+    [Fact]
+    public void MonoPull_PopReusesFreeNodesExtendsFromTheTemplateAndReturnFreesThem()
+    {
+        LoadGame(1);
+        var pull = MonoPull.Instance;
+        var group = Find("Pool").transform.GetChild(0);
+        int nodes = group.childCount;
+
+        var popped = new GameObject[nodes];
+        for (int i = 0; i < nodes; i++) popped[i] = pull.Pop("Popup");
+        Assert.Equal(nodes + 1, group.childCount);
+        Assert.True(popped[nodes - 1].activeSelf);
+        Assert.NotSame(group.GetChild(0).gameObject, popped[0]);
+
+        pull.Return(popped[1], "Popup");
+        pull.Return(popped[2]);
+        Assert.False(popped[1].activeSelf);
+        Assert.Same(popped[1], pull.Pop("Popup"));
+        Assert.Same(popped[2], pull.Pop("Popup"));
+        Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => pull.Pop("none"));
+    }
+}
