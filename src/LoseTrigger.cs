@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Trigger that checks for the "Player" tag only.
+/// Trigger that shows the lose screen and pauses the game when the player enters it.
 /// </summary>
 public class LoseTrigger : MonoBehaviour
 {
@@ -10,6 +10,8 @@ public class LoseTrigger : MonoBehaviour
     {
         if (other.tag == "Player")
         {
+            MainConroller.Instance.lose_screen.SetActive(true);
+            MainConroller.Instance.Pause();
         }
     }
 }

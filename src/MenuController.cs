@@ -190,13 +190,6 @@ public class MenuController : MonoBehaviour
             lvl_buttons[StaticData.HigestLevel - 1].btn.interactable = true;
             lvl_buttons[StaticData.HigestLevel - 1].GetComponent<Image>().sprite = lvl_opened;        
         }
-
-        // With only level 1 unlocked, the button at index MissionLevel is also opened.
-        if(StaticData.HigestLevel == 1)
-        {
-          lvl_buttons[StaticData.MissionLevel].btn.interactable = true;
-          lvl_buttons[StaticData.MissionLevel].GetComponent<Image>().sprite = lvl_opened;
-        }
     }
 
     public void StopRect()

@@ -69,13 +69,12 @@ public class Task
 	}
 
     /// <summary>
-    /// The key list is a new list, but the pairs inside are the same objects. Turns literal "\n"
-    /// into line breaks.
+    /// The key list and its pairs are new, so counting down the copy leaves the template's counts.
+    /// Turns literal "\n" into line breaks.
     /// </summary>
     public Task Copy()
     {
-        var new_task_keys = new TaskKeyValuePair[task_keys_values.Count];
-        task_keys_values.CopyTo(new_task_keys, 0); 
+        var new_task_keys = task_keys_values.Select(x => new TaskKeyValuePair(x)).ToArray();
 
 		return new Task()
 		{

@@ -164,9 +164,7 @@ public class TaskController : MonoBehaviour {
 
         if (current_task.action_req == TaskAction.Eat)
         {
-            // First throws if no key matches the food, so the null check below never guards that
-            // case.
-            var task_key = current_task.task_keys_values.First( x=> obj.task_keys.Contains(x.task_key) );
+            var task_key = current_task.task_keys_values.FirstOrDefault( x=> obj.task_keys.Contains(x.task_key) );
 
             if (task_key != null)
             {

@@ -172,8 +172,17 @@ public class TutorialController : MonoBehaviour
             });
     }
 
+	/// <summary>
+	/// Builds the steps, shows the first one and pauses the game until the last click.
+	/// </summary>
 	public void Show()
 	{
+		InitSteps();
+		step = 0;
+		gameObject.SetActive(true);
+		window.gameObject.SetActive(true);
+		ShowStep();
+		MainConroller.Instance.Pause();
 	}
 
     public void OnClick()

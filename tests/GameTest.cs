@@ -30,7 +30,9 @@ public abstract class GameTest
     /// </summary>
     protected static string Run(params string[] commands)
     {
-        return commands.Select(Commands.Run).Last();
+        string screen = null;
+        foreach (var command in commands) screen = Commands.Run(command);
+        return screen;
     }
 
     protected static GameObject Find(string name)

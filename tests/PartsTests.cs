@@ -24,4 +24,18 @@ public class PartsTests : GameTest
         Assert.Same(popped[2], pull.Pop("Popup"));
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => pull.Pop("none"));
     }
+
+    [Fact]
+    public void Job30_TaskCopyIsCountedDownAloneAndZoneReqNeedsAPointAndARadius()
+    {
+        LoadGame(1);
+        var tasker = MainConroller.Instance.task_controller;
+        Run("goto -5 6", "click Eat");
+
+        Assert.Equal(1, tasker.Current_task.TotalReq);
+        Assert.Equal(2, tasker.tasks[1].TotalReq);
+        Assert.False(tasker.tasks[1].ZoneReq);
+        Assert.True(tasker.tasks[3].ZoneReq);
+        Assert.False(tasker.tasks[0].ZoneReq);
+    }
 }
