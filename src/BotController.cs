@@ -98,22 +98,18 @@ public class BotController : MonoBehaviour
     }
 
     /// <summary>
-    /// The NPC is no longer out, the event is raised, then a bot goes back to the pool and a
-    /// mission object's NPC, which is no pool's, just goes inactive.
+    /// The NPC is no longer out and the event is raised. A mission object's NPC, which is no
+    /// pool's, goes inactive before it, so the next one can be found; a bot goes back to the pool
+    /// after it, so the event can't pop it again.
     /// </summary>
     void Remove(NPCBehaviour npc, System.Action<NPCBehaviour> handler)
     {
         bool pooled = bots.Remove(npc);
 
+        if (!pooled) npc.gameObject.SetActive(false);
+
         if (handler != null) handler(npc);
 
-        if (pooled)
-        {
-            MonoPull.Instance.Return(npc.gameObject);
-        }
-        else
-        {
-            npc.gameObject.SetActive(false);
-        }
+        if (pooled) MonoPull.Instance.Return(npc.gameObject);
     }
 }

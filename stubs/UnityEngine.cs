@@ -237,7 +237,7 @@ namespace UnityEngine
         static bool loading;
 
         public static string Scene { get; private set; }
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
         public static IEnumerable<GameObject> Objects { get { return objects; } }
 
         public static void Register(string scene, Action builder) { builders[scene] = builder; }

@@ -12,16 +12,18 @@ public abstract class GameTest
     {
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1;
+        Engine.QuitRequested = false;
         Scenes.Register();
     }
 
     /// <summary>
-    /// The game scene on that mission, past the tutorial unless asked for.
+    /// The game scene on that mission, at normal time, past the tutorial unless asked for.
     /// </summary>
     protected static void LoadGame(int mission, bool tutorial = false)
     {
         StaticData.MissionLevel = mission;
         StaticData.TutorialCompleted = !tutorial;
+        Time.timeScale = 1;
         Engine.Load("game");
     }
 
@@ -33,6 +35,19 @@ public abstract class GameTest
         string screen = null;
         foreach (var command in commands) screen = Commands.Run(command);
         return screen;
+    }
+
+    /// <summary>
+    /// What the commands log to standard error.
+    /// </summary>
+    protected static string Logged(params string[] commands)
+    {
+        var log = new System.IO.StringWriter();
+        var error = System.Console.Error;
+        System.Console.SetError(log);
+        try { Run(commands); }
+        finally { System.Console.SetError(error); }
+        return log.ToString();
     }
 
     protected static GameObject Find(string name)
