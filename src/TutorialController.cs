@@ -178,7 +178,6 @@ public class TutorialController : MonoBehaviour
 	public void Show()
 	{
 		InitSteps();
-		step = 0;
 		gameObject.SetActive(true);
 		window.gameObject.SetActive(true);
 		ShowStep();

@@ -110,7 +110,6 @@ namespace UnityEngine
     public struct Quaternion
     {
         internal Vector3 euler;
-        public Vector3 eulerAngles { get { return euler; } }
         public static Quaternion Euler(float x, float y, float z) { return new Quaternion { euler = new Vector3(x, y, z) }; }
     }
 

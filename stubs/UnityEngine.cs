@@ -290,6 +290,7 @@ namespace UnityEngine
             foreach (var b in Live())
                 foreach (var r in b.routines.ToList())
                     if (b.routines.Contains(r) && b.gameObject.activeInHierarchy && r.frame < frame && Time.time >= r.resume_at) b.Step(r);
+            // Like Unity's physics step, triggers don't run while time is stopped.
             if (Time.timeScale > 0) Triggers();
             pressed = null;
             if (pending_scene != null)
@@ -335,7 +336,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to every MonoBehaviour of an active object.</summary>
-        public static void SendToObject(GameObject go, string message, object argument = null)
+        internal static void SendToObject(GameObject go, string message, object argument = null)
         {
             foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
                 if (go.activeInHierarchy) Send(b, message, argument);
