@@ -74,14 +74,9 @@ namespace UnityEngine
             return value;
         }
 
+        /// <summary>Destroys a GameObject and all below it, at once.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is Component c)
-            {
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                return;
-            }
             var go = (GameObject)obj;
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             Engine.DestroyTree(go);
