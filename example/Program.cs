@@ -1,7 +1,6 @@
 // The start: does the engine's part for the game's scripts in a console. It builds the scenes,
 // runs frames, and takes a player's clicks, keys and moves from standard input, one a line.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -37,7 +36,7 @@ public static class Commands
         switch (words[0])
         {
             case "click":
-                var button = Active<Button>().FirstOrDefault(b => b.name == arg);
+                var button = Engine.Active<Button>().FirstOrDefault(b => b.name == arg);
                 if (button == null) return "no active button " + arg;
                 if (!button.interactable || !button.enabled) return arg + " is not interactable";
                 button.onClick.Invoke();
@@ -49,7 +48,7 @@ public static class Commands
                 Engine.Press(key);
                 break;
             case "goto":
-                var player = Active<PlayerController>().FirstOrDefault();
+                var player = Engine.Active<PlayerController>().FirstOrDefault();
                 if (player == null) return "no player in this scene";
                 if (words.Length < 3 || !float.TryParse(arg, out x) || !float.TryParse(words[2], out z)) return "goto takes X Z";
                 player.transform.position = new Vector3(x, 0, z);
@@ -76,11 +75,6 @@ public static class Commands
         return Screen();
     }
 
-    static IEnumerable<T> Active<T>()
-    {
-        return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>());
-    }
-
     /// <summary>
     /// The scene, each active Text and TextMesh, each active Button (off when it can't be
     /// clicked) and the time scale.
@@ -88,9 +82,9 @@ public static class Commands
     public static string Screen()
     {
         var screen = new StringBuilder("scene: " + Engine.Scene + "\n");
-        foreach (var text in Active<Text>()) screen.AppendLine(text.name + ": " + text.text);
-        foreach (var text in Active<TextMesh>()) screen.AppendLine(text.name + ": " + text.text);
-        var buttons = Active<Button>().Select(b => b.interactable && b.enabled ? b.name : b.name + " (off)");
+        foreach (var text in Engine.Active<Text>()) screen.AppendLine(text.name + ": " + text.text);
+        foreach (var text in Engine.Active<TextMesh>()) screen.AppendLine(text.name + ": " + text.text);
+        var buttons = Engine.Active<Button>().Select(b => b.interactable && b.enabled ? b.name : b.name + " (off)");
         screen.AppendLine("buttons: " + string.Join(", ", buttons));
         return screen.Append("time scale: " + Time.timeScale).ToString();
     }

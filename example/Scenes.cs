@@ -15,9 +15,9 @@ public static class Scenes
         Engine.Register("game", BuildGame);
     }
 
-    static GameObject Make(string name, Transform parent, bool active = true)
+    static GameObject Make(string name, Transform parent, bool active = true, bool ui = false)
     {
-        var go = new GameObject(name);
+        var go = ui ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         go.transform.SetParent(parent);
         go.SetActive(active);
         return go;
@@ -25,10 +25,7 @@ public static class Scenes
 
     static GameObject UI(string name, Transform parent, bool active = true)
     {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent);
-        go.SetActive(active);
-        return go;
+        return Make(name, parent, active, true);
     }
 
     static Text Label(string name, Transform parent, string text = "")

@@ -91,7 +91,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            return Engine.Active<T>().FirstOrDefault();
         }
     }
 
@@ -299,16 +299,19 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Live()
+        /// <summary>The components of type T on the objects that are active.</summary>
+        public static IEnumerable<T> Active<T>()
         {
-            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+            return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>();
         }
+
+        static List<MonoBehaviour> Live() { return Active<MonoBehaviour>().ToList(); }
 
         static float Radius(Collider c) { return c is SphereCollider s ? s.radius : 0; }
 
         static void Triggers()
         {
-            var colliders = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList();
+            var colliders = Active<Collider>().Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)

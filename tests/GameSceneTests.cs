@@ -296,7 +296,7 @@ public class GameSceneTests : GameTest
     {
         LoadGame(1);
         Run("wait 10.1");
-        var bots = Engine.Objects.Select(g => g.GetComponent<NPCBehaviour>()).Where(n => n != null && n.gameObject.activeInHierarchy).ToList();
+        var bots = Engine.Active<NPCBehaviour>().ToList();
         System.Func<NPCBehaviour, bool> near = b => Vector3.SqrMagnitude(b.transform.position - PlayerController.Instance.position) < 9.01f;
         Assert.Equal(4, bots.Count);
         Assert.All(bots, b => Assert.True(near(b)));
