@@ -26,7 +26,7 @@ public class HealthIndicator : MonoBehaviour
         base_x_scale = fill_trans.localScale.x;
         x_scale = base_x_scale;
         inited = true;
-        sr_back.enabled = false;
+        sr_fill.enabled = false;
         sr_back.enabled = false;
     }
 

@@ -160,8 +160,10 @@ public class MainConroller : MonoBehaviour
     private IEnumerator cr_LoadLevel()
     {
         AsyncOperation ao = SceneManager.LoadSceneAsync("Game");
-        
-        while (!ao.isDone)
+        ao.allowSceneActivation = false;
+
+        // A held load stops at progress 0.9 and is not done until it is allowed to activate.
+        while (ao.progress < 0.9f)
         {
             ProgressBar.value = ao.progress;
             yield return null;

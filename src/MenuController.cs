@@ -247,6 +247,7 @@ public class MenuController : MonoBehaviour
     private IEnumerator cr_LoadLevel()
     {
         AsyncOperation ao = SceneManager.LoadSceneAsync("Game");
+        ao.allowSceneActivation = false;
 
         // The bar fills over a fixed 3 seconds of fixedDeltaTime steps per frame, independent of
         // real load progress.
@@ -262,7 +263,8 @@ public class MenuController : MonoBehaviour
 
         ProgressBar.value = 1;
 
-        while (!ao.isDone)
+        // A held load stops at progress 0.9 and is not done until it is allowed to activate.
+        while (ao.progress < 0.9f)
         {
             yield return null;
         }

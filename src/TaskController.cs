@@ -235,9 +235,9 @@ public class TaskController : MonoBehaviour {
                     }     
                     else if (current_task.DrinkWater)
                     {
-                        // Throws if no mission object has the key, because GetComponent is called
-                        // on a null result.
-                        npc =  MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey(task_key.task_key).GetComponent<NPCBehaviour>();
+                        // Without a mission object that has the key, npc stays null.
+                        Transform water = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey(task_key.task_key);
+                        if (water) npc = water.GetComponent<NPCBehaviour>();
                     }
 
                     if (npc)
@@ -247,9 +247,8 @@ public class TaskController : MonoBehaviour {
                         npc.dontDestroy = true;
                     }
 
-                    // The water source must not stay pinned; this also throws if npc was not
-                    // found.
-                    if (current_task.DrinkWater)
+                    // The water source must not stay pinned.
+                    if (current_task.DrinkWater && npc)
                     {
                         npc.dontDestroy = false;
                     }
@@ -290,6 +289,7 @@ public class TaskController : MonoBehaviour {
         {
             GetComponent<SphereCollider>().radius = current_task.radius;
             transform.position = current_task.point.position;
+            StopCoroutine("cr_FollowDestination");
             StartCoroutine("cr_FollowDestination");
             arrow.gameObject.SetActive(true);
         }
@@ -498,11 +498,16 @@ public class TaskController : MonoBehaviour {
 
         var split = text.Split('\n').ToList();
 
+        // Counted as in ParseMissions: index 0 is Survive and the n-th line that is not empty is
+        // task n.
+        int i = 1;
+
         foreach(var item in split)
         {
+            if (string.IsNullOrEmpty(item)) continue;
+
             var temp = item;
-            // IndexOf returns the first match, so duplicate lines all write to the same task.
-            var tasks_index = split.IndexOf( item);
+            var tasks_index = i++;
 
             tasks[tasks_index].description = temp;
             tasks[tasks_index].shortDescription = temp;

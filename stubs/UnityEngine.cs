@@ -288,7 +288,9 @@ namespace UnityEngine
             // Like Unity's physics step, triggers don't run while time is stopped.
             if (Time.timeScale > 0) Triggers();
             pressed = null;
-            if (pending_scene != null)
+            // Like Unity, a load held by allowSceneActivation stops at progress 0.9 until allowed.
+            if (pending_scene != null && !pending_operation.allowSceneActivation) pending_operation.progress = 0.9f;
+            else if (pending_scene != null)
             {
                 var scene = pending_scene;
                 var operation = pending_operation;

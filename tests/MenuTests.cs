@@ -62,7 +62,9 @@ public class MenuTests : GameTest
         Assert.Equal(2, StaticData.MissionLevel);
         Assert.True(Find("Loading").activeSelf);
         Assert.True(Find("LoadingBar").GetComponent<Slider>().value > 0);
-        Assert.Contains("MissionText: [2] Kill rabbit 1 Point_2", Run("wait 0.05"));
+        Run("wait 7");
+        Assert.Equal("menu", Engine.Scene);
+        Assert.Contains("MissionText: [2] Kill rabbit 1 Point_2", Run("wait 0.6"));
         Assert.Equal("game", Engine.Scene);
     }
 
@@ -71,7 +73,7 @@ public class MenuTests : GameTest
     {
         StaticData.TutorialCompleted = true;
         Engine.Load("menu");
-        Assert.Contains("MissionText: [0] Survive!", Run("click Survival"));
+        Assert.Contains("MissionText: [0] Survive!", Run("click Survival", "wait 8"));
         for (int i = 0; i < 4; i++) BotController.Instance.Spawn("wolf");
         Run("wait 0.05", "click Attack", "click Attack", "click Attack", "wait 2");
 

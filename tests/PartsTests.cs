@@ -76,7 +76,10 @@ public class PartsTests : GameTest
         tasker.mission = 3;
         Assert.Contains("MissionText: [3] Reach lake 0 Point_3", Run("menu Task SetMission"));
         Run("menu Task ParseDescriptions");
-        Assert.Equal("Kill,rabbit,1,Point_2", tasker.tasks[1].description);
+        Assert.Equal("[0] Survive!", tasker.tasks[0].description);
+        Assert.Equal("Eat,apple,2,Point_1", tasker.tasks[1].description);
+        Assert.Equal("Bring,foal,1,Point_6", tasker.tasks[26].description);
+        Assert.Equal("Save,hunter,3,Point_10", tasker.tasks[40].description);
         Run("menu Task AddSurvive");
         Assert.Equal(42, tasker.tasks.Count);
         Assert.Equal("Survive!", tasker.tasks[0].description);
