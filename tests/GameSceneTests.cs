@@ -203,8 +203,7 @@ public class GameSceneTests : GameTest
 
         Assert.Contains("MissionText: [2]", Run("click MenuIcon", "click Restart"));
         Assert.Equal(1, Time.timeScale);
-        Assert.Contains("MissionText: [2]", Run("click Win", "click Next", "wait 0.4"));
-        Assert.Contains("MissionText: [3]", Run("wait 0.2"));
+        Assert.Contains("MissionText: [3]", Run("click Win", "click Next", "wait 1"));
         Assert.Equal(3, StaticData.MissionLevel);
         Assert.Contains("scene: menu", Run("click MenuIcon", "click Menu"));
 

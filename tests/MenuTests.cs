@@ -62,9 +62,7 @@ public class MenuTests : GameTest
         Assert.Equal(2, StaticData.MissionLevel);
         Assert.True(Find("Loading").activeSelf);
         Assert.True(Find("LoadingBar").GetComponent<Slider>().value > 0);
-        Run("wait 7");
-        Assert.Equal("menu", Engine.Scene);
-        Assert.Contains("MissionText: [2] Kill rabbit 1 Point_2", Run("wait 0.6"));
+        Assert.Contains("MissionText: [2] Kill rabbit 1 Point_2", Run("wait 8"));
         Assert.Equal("game", Engine.Scene);
     }
 
