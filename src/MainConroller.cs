@@ -80,7 +80,7 @@ public class MainConroller : MonoBehaviour
         }
 
         win_screen.Show(task_controller.Current_task.reward);
-        player.SoundStapOff();
+        player.SoundStepOff();
         // Gold is added after the win screen is given the reward, then saved together with the
         // unlock.
         StaticData.AddGold(task_controller.Current_task.reward);

@@ -109,7 +109,7 @@ public class PlayerController : MonoBehaviour
         Stats.SetCurrentValue(type, Stats.GetMaxValue(type));
     }
 
-    public void SoundStapOff()
+    public void SoundStepOff()
     {
         step_sound.Stop();
     }

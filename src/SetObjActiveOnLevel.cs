@@ -26,7 +26,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
     /// <summary>
     /// The first active NPC among this level's objects that carries the key, or null.
     /// </summary>
-    public Transform FindInMissiongOjectsNPCWithKey(string key)
+    public Transform FindInMissionObjectsNPCWithKey(string key)
     {
         foreach (var item in objects)
         {

@@ -104,7 +104,7 @@ public class TaskController : MonoBehaviour {
                             else if (current_task.action_req == TaskAction.Save)
                             {
 
-                                Transform npc1 = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey(task_key.task_key);
+                                Transform npc1 = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
                                 if (npc1)
                                 {
                                     this.Current_task.point = npc1.transform;
@@ -236,7 +236,7 @@ public class TaskController : MonoBehaviour {
                     else if (current_task.DrinkWater)
                     {
                         // Without a mission object that has the key, npc stays null.
-                        Transform water = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey(task_key.task_key);
+                        Transform water = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
                         if (water) npc = water.GetComponent<NPCBehaviour>();
                     }
 
@@ -257,7 +257,7 @@ public class TaskController : MonoBehaviour {
 
             if (current_task.action_req == TaskAction.Save)
             {
-                Transform npc = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey(task_key.task_key);
+                Transform npc = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
 
 
                 if (npc)
