@@ -79,14 +79,14 @@ public class MenuController : MonoBehaviour
 
         for (int i = 1; i <= CountLevels; i++)
         {
-            LvlButton go = Instantiate(PrefabBtn);            
+            LvlButton button = Instantiate(PrefabBtn);            
 
-            go.transform.SetParent(GLG_Block.transform);
-            go.transform.localScale = Vector3.one;
+            button.transform.SetParent(GLG_Block.transform);
+            button.transform.localScale = Vector3.one;
             
-            go.Set(i, LoadLevel);
+            button.Set(i, LoadLevel);
 
-            lvl_buttons.Add(go);
+            lvl_buttons.Add(button);
 
             // After every CountInGroup buttons a new block starts; i starts at 1, so the i != 0
             // test is always true.
@@ -121,7 +121,7 @@ public class MenuController : MonoBehaviour
     /// </summary>
     public void Swipe(int dir)
     {
-        Vector2 a = Levels.anchoredPosition;
+        Vector2 position = Levels.anchoredPosition;
 
         float cellSize = Levels.GetComponent<GridLayoutGroup>().cellSize.x;
         cellSize += Levels.GetComponent<GridLayoutGroup>().spacing.x;
@@ -134,12 +134,12 @@ public class MenuController : MonoBehaviour
 
         Debug.Log( moveDelta );
 
-        a.x -= dir * moveDelta;
+        position.x -= dir * moveDelta;
 
-        Levels.anchoredPosition = a;
+        Levels.anchoredPosition = position;
 
 
-        if (a.x <= -fullSize)
+        if (position.x <= -fullSize)
         {
             //Right
 
@@ -147,13 +147,13 @@ public class MenuController : MonoBehaviour
             Prew.interactable = true;
         }
 
-        if (a.x >= fullSize)
+        if (position.x >= fullSize)
         {
             Forw.interactable = true;
             Prew.interactable = false;
         }
 
-        if (a.x > -fullSize && a.x < fullSize)
+        if (position.x > -fullSize && position.x < fullSize)
         {
             Forw.interactable = true;
             Prew.interactable = true;
