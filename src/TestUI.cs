@@ -1,5 +1,4 @@
 using UnityEngine;
-using FyberPlugin;
 
 public class TestUI : MonoBehaviour
 {

@@ -1,6 +1,6 @@
 // Stand-ins for the outside packages and services the scripts call: the on-screen stick
-// (MobileControlRig), the rate-us dialog (RateUsManager), the ads SDK (FyberPlugin, only
-// imported) and the ad shower (GMHZ_Show). Nothing is shown; what would be shown is logged.
+// (MobileControlRig), the rate-us dialog (RateUsManager) and the ad shower (GMHZ_Show). Nothing
+// is shown; what would be shown is logged.
 using UnityEngine;
 
 namespace UnityStandardAssets.CrossPlatformInput
@@ -18,8 +18,6 @@ namespace AppAdvisory.VSRATE
         public static void ShowRateUsMessage() { Debug.Log("Rate us: asked"); }
     }
 }
-
-namespace FyberPlugin { }
 
 public class GMHZ_Show : MonoBehaviour
 {
