@@ -57,7 +57,7 @@ public class MenuController : MonoBehaviour
         GLG_Block.transform.localScale = Vector3.one;
         GLG_Block.name = "Block_1";
 
-        Vector2 vSize = Levels.GetComponent<RectTransform>().sizeDelta;
+        Vector2 vSize = Levels.sizeDelta;
         GridLayoutGroup glg = Levels.GetComponent<GridLayoutGroup>();
         
         Spacing = glg.spacing.x;
@@ -88,9 +88,8 @@ public class MenuController : MonoBehaviour
 
             lvl_buttons.Add(button);
 
-            // After every CountInGroup buttons a new block starts; i starts at 1, so the i != 0
-            // test is always true.
-            if (i % CountInGroup == 0 && i != 0)
+            // After every CountInGroup buttons a new block starts.
+            if (i % CountInGroup == 0)
             {
                 iCounterOfBlock++;
 
@@ -211,10 +210,9 @@ public class MenuController : MonoBehaviour
         StaticData.MissionLevel = CountLevels;
         StaticData.HigestLevel = CountLevels;
         
-        for (int i = CountLevels, j = 0; j < i; j++)
+        for (int j = 0; j < CountLevels; j++)
         {
             lvl_buttons[j].lvlText.text = (j + 1).ToString();
-            lvl_buttons[j].btn.interactable = true;
             lvl_buttons[j].btn.interactable = true;
             lvl_buttons[j].GetComponent<Image>().sprite = lvl_completed;
             lvl_buttons[j].imageLock.gameObject.SetActive(false);
@@ -282,7 +280,7 @@ public class MenuController : MonoBehaviour
     {
         StaticData.MissionLevel = 0;
         StaticData.HigestLevel = 1;
-        for (int i = CountLevels, j = 0; j < i; j++)
+        for (int j = 0; j < CountLevels; j++)
         {
             lvl_buttons[j].lvlText.text = string.Empty;
             lvl_buttons[j].btn.interactable = false;

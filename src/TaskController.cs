@@ -128,12 +128,7 @@ public class TaskController : MonoBehaviour {
                     if (current_task.ZoneReq || !current_task.ZoneReq)
                     {
                         // Release the eaten NPC so the spawner may remove it again.
-                        var npc_to_set =  npc.GetComponent<NPCBehaviour>();
-
-                        if (npc_to_set)
-                        {
-                            npc_to_set.dontDestroy = false;
-                        }
+                        npc.dontDestroy = false;
 
                         task_key.value--;
                         Progress();
@@ -233,7 +228,7 @@ public class TaskController : MonoBehaviour {
                     {
                         npc = MainConroller.Instance.spawn_controller.FindWithKey(task_key.task_key);
                     }     
-                    else if (current_task.DrinkWater)
+                    else
                     {
                         // Without a mission object that has the key, npc stays null.
                         Transform water = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
@@ -456,9 +451,8 @@ public class TaskController : MonoBehaviour {
             string description = string.Format("[{0}] {1} {2} {3} {4}",i,textInfo[0],textInfo[1],textInfo[2],textInfo[3]);
             string token = textInfo[0];
             Debug.Log(token);
-            System.Type type = typeof(TaskAction);
             // Enum.Parse throws if the first field is not a TaskAction name.
-            TaskAction action = (TaskAction) System.Enum.Parse(type, token);
+            TaskAction action = (TaskAction) System.Enum.Parse(typeof(TaskAction), token);
             var tokens = Regex.Match(textInfo[3], @"[0-9]+");
             // The point is looked up by the digits in the fourth field.
             Transform point = MP[tokens.Value];
@@ -471,9 +465,7 @@ public class TaskController : MonoBehaviour {
             var CountString = Regex.Match(textInfo[2], @"[0-9]+");
             int count = 0;
             // When the count has no digits it stays 0 and the task gets no key.
-            if(!int.TryParse(CountString.Value, out count))
-            {
-            }
+            int.TryParse(CountString.Value, out count);
 
             Task.TaskKeyValuePair TaskKVP = null;
             if (count != 0)
@@ -506,11 +498,9 @@ public class TaskController : MonoBehaviour {
         {
             if (string.IsNullOrEmpty(item)) continue;
 
-            var temp = item;
-            var tasks_index = i++;
-
-            tasks[tasks_index].description = temp;
-            tasks[tasks_index].shortDescription = temp;
+            tasks[i].description = item;
+            tasks[i].shortDescription = item;
+            i++;
         }
     }
 

@@ -65,7 +65,7 @@ public class UpgradeBox : MonoBehaviour
         if (StaticData.GoldCurrent < StaticData.GetUpgradePrice(type)) return;
 
         StaticData.GoldCurrent -= StaticData.GetUpgradePrice(type);
-        StaticData.StatLevels[type] = ++StaticData.StatLevels[type];
+        StaticData.StatLevels[type]++;
 
         PlayerController.Instance.StatIncreased(type);
 
