@@ -73,8 +73,8 @@ public class MainConroller : MonoBehaviour
             AppAdvisory.VSRATE.RateUsManager.ShowRateUsMessage();
         }
 
-        // Finishing the highest unlocked level unlocks the next, capped at 40.
-        if(StaticData.MissionLevel == StaticData.HigestLevel && StaticData.MissionLevel < 40)
+        // Finishing the highest unlocked level unlocks the next, capped at the last level.
+        if(StaticData.MissionLevel == StaticData.HigestLevel && StaticData.MissionLevel < StaticData.MaxLevel)
         {
             StaticData.HigestLevel++;
         }

@@ -27,8 +27,8 @@ public class WinScreen : MonoBehaviour
 
         anim.Play("WinScreen");
 
-		// Mission 40 hides Next.
-		if (StaticData.MissionLevel == 40) 
+		// The last mission hides Next.
+		if (StaticData.MissionLevel == StaticData.MaxLevel) 
 		{
 			Next.SetActive(false);
 		}
