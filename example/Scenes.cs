@@ -152,7 +152,7 @@ public static class Scenes
         player.camera.transform.position = new Vector3(0, 10, -10);
         var reach = Make("Reach", player.transform);
         reach.AddComponent<SphereCollider>().radius = 4;
-        player.sercher = reach.AddComponent<InterractableSercher>();
+        player.searcher = reach.AddComponent<InterractableSercher>();
         Btn("Attack", hud, player.Attack);
         Btn("Eat", hud, player.Eat);
 

@@ -10,7 +10,7 @@ public class PlayerController : MonoBehaviour
     public static PlayerController Instance;
 
     public Camera camera;
-    public InterractableSercher sercher;
+    public InterractableSercher searcher;
     public AudioSource step_sound;
     public PlayerStats Stats;
     public float damage = 10;
@@ -37,7 +37,7 @@ public class PlayerController : MonoBehaviour
             StatIncreased(type);
         }
 
-        sercher.Init(x => in_reach.Add(x), x => in_reach.Remove(x));
+        searcher.Init(x => in_reach.Add(x), x => in_reach.Remove(x));
     }
 
     /// <summary>

@@ -105,7 +105,7 @@ public class PartsTests : GameTest
         LoadGame(1);
         var entered = new List<IInterractable>();
         var left = new List<IInterractable>();
-        PlayerController.Instance.sercher.Init(entered.Add, x => left.Add(x));
+        PlayerController.Instance.searcher.Init(entered.Add, x => left.Add(x));
 
         Run("goto -5 6");
         Assert.Equal(5, entered.Count);
