@@ -90,24 +90,24 @@ public class TaskController : MonoBehaviour {
                         {
                             if (current_task.action_req == TaskAction.Kill)
                             {
-                                NPCBehaviour npc1 = MainConroller.Instance.spawn_controller.FindWithKey(task_key.task_key);
+                                NPCBehaviour next_npc = MainConroller.Instance.spawn_controller.FindWithKey(task_key.task_key);
 
-                                if (npc1)
+                                if (next_npc)
                                 {
-                                    this.Current_task.point = npc1.transform;
-                                    npc1.gameObject.SetActive(true);
+                                    this.Current_task.point = next_npc.transform;
+                                    next_npc.gameObject.SetActive(true);
                                     // Keeps the next target from being despawned while it is the
                                     // mission point.
-                                    npc1.dontDestroy = true;
+                                    next_npc.dontDestroy = true;
                                 }
                             }
                             else if (current_task.action_req == TaskAction.Save)
                             {
 
-                                Transform npc1 = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
-                                if (npc1)
+                                Transform next_npc = MainConroller.Instance.task_controller.SOAL.FindInMissionObjectsNPCWithKey(task_key.task_key);
+                                if (next_npc)
                                 {
-                                    this.Current_task.point = npc1.transform;
+                                    this.Current_task.point = next_npc.transform;
                                 }
                             }
                         }
@@ -135,11 +135,11 @@ public class TaskController : MonoBehaviour {
 
                         if (task_key.value != 0)
                         {
-                            NPCBehaviour npc1 = MainConroller.Instance.spawn_controller.FindWithKey(task_key.task_key);
-                            if (npc1)
+                            NPCBehaviour next_npc = MainConroller.Instance.spawn_controller.FindWithKey(task_key.task_key);
+                            if (next_npc)
                             {
-                                this.Current_task.point = npc1.transform;
-                                npc1.dontDestroy = true;
+                                this.Current_task.point = next_npc.transform;
+                                next_npc.dontDestroy = true;
                             }
                         }
                     }
