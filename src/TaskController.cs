@@ -239,13 +239,8 @@ public class TaskController : MonoBehaviour {
                     {
                         this.Current_task.point = npc.transform;
                         this.Current_task.radius = npc.InteractableTrigger.radius;
-                        npc.dontDestroy = true;
-                    }
-
-                    // The water source must not stay pinned.
-                    if (current_task.DrinkWater && npc)
-                    {
-                        npc.dontDestroy = false;
+                        // The water source must not stay pinned.
+                        npc.dontDestroy = !current_task.DrinkWater;
                     }
                 }
 			}
