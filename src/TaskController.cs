@@ -483,7 +483,7 @@ public class TaskController : MonoBehaviour {
 
         var text = Mission.text;
 
-        var split = text.Split('\n').ToList();
+        var split = text.Split('\n');
 
         // Counted as in ParseMissions: index 0 is Survive and the n-th line that is not empty is
         // task n.
