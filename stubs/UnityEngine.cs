@@ -288,17 +288,19 @@ namespace UnityEngine
             // Like Unity's physics step, triggers don't run while time is stopped.
             if (Time.timeScale > 0) Triggers();
             pressed = null;
+            if (pending_scene == null) return;
             // Like Unity, a load held by allowSceneActivation stops at progress 0.9 until allowed.
-            if (pending_scene != null && !pending_operation.allowSceneActivation) pending_operation.progress = 0.9f;
-            else if (pending_scene != null)
+            if (!pending_operation.allowSceneActivation)
             {
-                var scene = pending_scene;
-                var operation = pending_operation;
-                pending_scene = null;
-                Load(scene);
-                operation.isDone = true;
-                operation.progress = 1;
+                pending_operation.progress = 0.9f;
+                return;
             }
+            var scene = pending_scene;
+            var operation = pending_operation;
+            pending_scene = null;
+            Load(scene);
+            operation.isDone = true;
+            operation.progress = 1;
         }
 
         /// <summary>The components of type T on the objects that are active.</summary>
